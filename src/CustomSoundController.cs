@@ -74,9 +74,10 @@ public class CustomSoundController : MonoBehaviour
 	{
 		/// Set sound on the SoundController for easy reuse.
 		customSound = sound;
-		// startVolume already includes soundsVolume at play time; min 0.5, max 1 and soundsVolume
-		// 0.8 give 0.4 to 0.8.
-		_startVolume = audioSource.volume = Random.Range(sound.minVolume, sound.maxVolume) * AudioManager.Instance.soundsVolume;
+		// startVolume is the sound's own picked volume; the source plays it times soundsVolume, so
+		// min 0.5, max 1 and soundsVolume 0.8 give 0.4 to 0.8.
+		_startVolume = Random.Range(sound.minVolume, sound.maxVolume);
+		audioSource.volume = _startVolume * AudioManager.Instance.soundsVolume;
 		audioSource.pitch = Random.Range(sound.minPitch, sound.maxPitch);
 		audioSource.clip = sound.audio;
 		audioSource.Play();

@@ -202,7 +202,7 @@ public class World : Singleton<World>
             int seed = Random.Range(0, weightCount);
             for (int v = 0; v < vegetation.Length; v++)
             {
-                if (seed > vegetation[v].weight)
+                if (seed >= vegetation[v].weight)
                 {
                     seed -= vegetation[v].weight;
                 }

@@ -76,9 +76,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; Host.Print($"{path}: particles play at {transform.position}"); }
-        public void Stop() { isPlaying = false; Host.Print($"{path}: particles stop"); }
+        public void Play() => Host.Print($"{path}: particles play at {transform.position}");
+        public void Stop() => Host.Print($"{path}: particles stop");
     }
 
     /// <summary>Plays the clips that the host gives it; their events call methods on its object.</summary>

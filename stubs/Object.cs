@@ -153,7 +153,7 @@ namespace UnityEngine
             if (activeSelf == value) return;
             activeSelf = value;
             if (Host.loading) return;
-            Host.Print($"{name}: {(value ? "shown" : "hidden")}");
+            Host.Print($"{transform.path}: {(value ? "shown" : "hidden")}");
             if (activeInHierarchy)
                 foreach (var t in transform.Hierarchy())
                     t.gameObject.components.ForEach(Host.Created);
@@ -168,7 +168,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();

@@ -30,14 +30,12 @@ namespace UnityEngine
         internal override float Distance(Vector3 point) => Math.Max(0, Vector3.Distance(point, transform.position) - worldRadius);
     }
 
-    /// <summary>Its mesh's bounds, placed at its position.</summary>
+    /// <summary>The bounds of its MeshFilter's mesh, placed at its position.</summary>
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
-
         internal override float Distance(Vector3 point)
         {
-            Mesh mesh = sharedMesh ?? GetComponent<MeshFilter>()?.mesh;
+            Mesh mesh = GetComponent<MeshFilter>()?.mesh;
             if (mesh == null) return float.MaxValue;
             Vector3 p = point - transform.position;
             Vector3 q = new Vector3(Math.Clamp(p.x, mesh.min.x, mesh.max.x), Math.Clamp(p.y, mesh.min.y, mesh.max.y), Math.Clamp(p.z, mesh.min.z, mesh.max.z));
@@ -97,7 +95,7 @@ namespace UnityEngine.AI
             var colliders = collectObjects == CollectObjects.Children ? GetComponentsInChildren<MeshCollider>() : FindObjectsOfType<MeshCollider>();
             foreach (var c in colliders.Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
             {
-                Mesh mesh = c.sharedMesh ?? c.GetComponent<MeshFilter>().mesh;
+                Mesh mesh = c.GetComponent<MeshFilter>().mesh;
                 for (int i = 0; i < mesh.triangles.Length; i += 3)
                     triangles.Add(Enumerable.Range(i, 3).Select(k => c.transform.TransformPoint(mesh.vertices[mesh.triangles[k]])).ToArray());
             }

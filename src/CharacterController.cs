@@ -76,8 +76,9 @@ namespace Character
 
         void OnTriggerEnter(Collider col)
         {
-            if (col.GetComponent<Interactable>())
-                currentInteractable = col.GetComponent<Interactable>();
+            var interactable = col.GetComponent<Interactable>();
+            if (interactable)
+                currentInteractable = interactable;
         }
 
         void OnTriggerExit(Collider col)

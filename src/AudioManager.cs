@@ -148,7 +148,8 @@ public class AudioManager : Singleton<AudioManager>
 	void Start ()
 	{
 		CheckAudioSources();
-		Init();
+		if(this.enabled)
+			Init();
 	}
 
 	private void Init()
@@ -198,7 +199,7 @@ public class AudioManager : Singleton<AudioManager>
 	public void PlaySelectedMusic(int musicID)
 	{
 		/// Check if desired music is already playing.
-		if(currentMusicID == musicID)
+		if(currentMusicID == musicID && musicState != MusicState.Stopped)
 		{
 			Debug.LogWarning("Selected music is the same as the current one. Operation canceled.");
 			return;
@@ -230,7 +231,7 @@ public class AudioManager : Singleton<AudioManager>
 			if(musicsList.musics[c].title == musicTitle)
 			{
 				/// Check if desired music is already playing.
-				if(currentMusicID == c)
+				if(currentMusicID == c && musicState != MusicState.Stopped)
 				{
 					Debug.LogWarning("Selected music is the same as the current one. Operation canceled.");
 					return;
@@ -250,7 +251,9 @@ public class AudioManager : Singleton<AudioManager>
 	/// <param name="music">The music to play.</param>
 	public void PlaySelectedMusic(CustomMusic music)
 	{
-		// This skips the same-music check and leaves currentMusicID unchanged.
+		// This skips the same-music check; the music may be out of the list, so currentMusicID is
+		// cleared.
+		currentMusicID = -1;
 		StartCoroutine(CoPlaySelectedMusic(music));
 	}
 
@@ -260,8 +263,8 @@ public class AudioManager : Singleton<AudioManager>
 	/// </summary>
 	private IEnumerator CoPlaySelectedMusic(CustomMusic _music)
 	{
-		/// If a music is playing, stop it.
-		if(musicState == MusicState.Playing || musicState == MusicState.Fade)
+		/// If a music is playing or paused, stop it.
+		if(musicState != MusicState.Stopped)
 			yield return CoStopMusic();
 		
 		/// Set the new music to the manager and play it.
@@ -448,6 +451,7 @@ public class AudioManager : Singleton<AudioManager>
 			/// Stop the music.
 			introAudioSource.Stop();
 			loopAudioSource.Stop();
+			SetCurrentMusicVolume(targetMusicVolume);
 			_musicState = MusicState.Stopped;
 		}
 		else

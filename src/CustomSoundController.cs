@@ -85,11 +85,11 @@ public class CustomSoundController : MonoBehaviour
 		// auto-stop timer.
 		audioSource.loop = loopTime > 0 ? sound.loop : false;
 
+		/// Stop last auto stop coroutine.
+		if(autoStopCoroutine != null)
+			StopCoroutine(autoStopCoroutine);
 		if(loopTime > 0)
 		{
-			/// Stop last auto stop coroutine.
-			if(autoStopCoroutine != null)
-				StopCoroutine(autoStopCoroutine);
 			/// Set the new auto stop coroutine.
 			autoStopCoroutine = StartCoroutine(AutoStopSoundLoop(loopTime));
 		}

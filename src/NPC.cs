@@ -247,7 +247,7 @@ public class NPC : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         // Stops short of the target by its own npcStoppingDistance so the villager does not walk
         // into large objects.
-        while (navAgent.remainingDistance >= navAgent.stoppingDistance + targetInteractable.npcStoppingDistance)
+        while (navAgent.remainingDistance > navAgent.stoppingDistance + targetInteractable.npcStoppingDistance)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -294,6 +294,7 @@ public class NPC : MonoBehaviour
         canvasInteractable.HidePanelWithDelay(0.25f);
         
         followPlayer = true;
+        StopAllCoroutines();
         navAgent.isStopped = false;
         navAgent.stoppingDistance = 1.5f;
         StartCoroutine(FollowPlayerCoroutine());
@@ -318,8 +319,9 @@ public class NPC : MonoBehaviour
         followPlayer = false;
         navAgent.stoppingDistance = 0;
         navAgent.isStopped = true;
-        // This also ends any wander or fetch coroutine, so pendingAction may stay false after
-        // unfollowing.
+        // This also ends any wander or fetch coroutine, so pendingAction is set again here for
+        // the next action.
         StopAllCoroutines();
+        pendingAction = true;
     }
 }

@@ -155,6 +155,7 @@ public class World : Singleton<World>
     {
         for (int i = groundGroup.childCount - 1; i >= 0; i--)
         {
+            Destroy(groundGroup.GetChild(i).GetComponent<MeshFilter>().mesh);
             Destroy(groundGroup.GetChild(i).gameObject);
         }
     }

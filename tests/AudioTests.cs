@@ -46,6 +46,27 @@ public class AudioTests
     }
 
     [Fact]
+    public void MusicSelectedAfterAPauseOrAStopWhilePausedPlaysAtTheTargetVolume()
+    {
+        Game.Load();
+        var audio = AudioManager.Instance;
+        var storm = Scene.Set(ScriptableObject.CreateInstance<CustomMusic>(), "_loopAudio", AudioClip.Create("Storm", 8000, 1, 8000, false));
+        audio.PauseMusic();
+        Host.Run(0.4f);
+        audio.PlaySelectedMusic(storm);
+        Host.Run(0.4f);
+        Assert.True(Source("MusicLoop").isPlaying);
+        Assert.Equal(1, Source("MusicLoop").volume);
+        audio.PauseMusic();
+        Host.Run(0.4f);
+        audio.StopMusic();
+        audio.PlaySelectedMusic(0);
+        Host.Step();
+        Assert.True(Source("MusicIntro").isPlaying);
+        Assert.Equal(1, Source("MusicIntro").volume);
+    }
+
+    [Fact]
     public void TheSameMusicOrAnUnknownOneOnlyWarns()
     {
         var log = Game.Load();

@@ -17,6 +17,7 @@ public class VillagerTests
         var flower = Game.Get<Interactable>("Flower");
         Game.Player.position = new Vector3(7, 0, 7);
         flower.transform.position = npc.transform.position + new Vector3(2, 0, 0);
+        flower.npcStoppingDistance = 0;
         var start = npc.transform.position;
         for (int i = 0; i < 3000 && npc.holdingInteractable != flower; i++)
             Host.Step();
@@ -56,5 +57,30 @@ public class VillagerTests
         Game.Player.position = new Vector3(-6, 0, 6);
         Host.Run(3);
         Assert.True(Vector3.Distance(npc.transform.position, Game.Player.position) > 5);
+    }
+
+    [Fact]
+    public void VillagerBefriendedMidWalkKeepsFollowingAndActsAgainOnceLetGo()
+    {
+        Game.Load();
+        var npc = Villager();
+        Game.Player.position = new Vector3(7, 0, 7);
+        for (int i = 0; i < 3000 && npc.pendingAction; i++)
+            Host.Step();
+        Game.Player.position = npc.transform.position + new Vector3(1, 0, 1);
+        Host.Step();
+        Input.Press("A");
+        Host.Step();
+        Game.Player.position = new Vector3(6, 0, -6);
+        Host.Run(8);
+        Game.Player.position = new Vector3(-6, 0, -6);
+        Host.Run(8);
+        Assert.InRange(Vector3.Distance(npc.transform.position, Game.Player.position), 1, 2.5f);
+        Input.Press("A");
+        Host.Step();
+        Game.Player.position = new Vector3(-6, 0, 6);
+        var letGo = npc.transform.position;
+        Host.Run(10);
+        Assert.NotEqual(letGo, npc.transform.position);
     }
 }

@@ -1,4 +1,4 @@
-using System.Collections.Generic     ;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -20,7 +20,7 @@ public class World : Singleton<World>
     [SerializeField] public Material   groundMaterial;
     [SerializeField] public LayerMask  charactersLayerMask;
 
-    [SerializeField] public int safeZoneRadius     = 8   ;
+    [SerializeField] public int safeZoneRadius     = 8;
     [SerializeField] public int trueSafeZoneRadius = 2;
 
     [SerializeField] public float      lineVertexSpacing = 4;
@@ -84,7 +84,7 @@ public class World : Singleton<World>
                 t.gameObject.layer = LayerMask.NameToLayer("Environment");
                 string name = "Ground_" + index.ToString("0#");
                 t.name                       = name;
-                t.transform.SetParent(groundGroup);
+                t.SetParent(groundGroup);
                 MeshFilter filter   = t.gameObject.AddComponent<MeshFilter>();
                 MeshRenderer renderer = t.gameObject.AddComponent<MeshRenderer>();
 
@@ -118,9 +118,9 @@ public class World : Singleton<World>
 
                 // The extra vi++ at the end of each row skips the last vertex of the row, which
                 // starts no quad.
-                for (int ti = 0, vi = 0, y = 0; y < chunkSize; y++, vi++)
+                for (int ti = 0, vi = 0, z2 = 0; z2 < chunkSize; z2++, vi++)
                 {
-                    for (int z2 = 0; z2 < chunkSize; z2++, ti += 6, vi++)
+                    for (int x2 = 0; x2 < chunkSize; x2++, ti += 6, vi++)
                     {
                         tris[ti] = vi;
 
@@ -168,14 +168,14 @@ public class World : Singleton<World>
     public float GetHeightAtPosition(Vector3 position)
     {
         position /= noiseScale;
-        float compute = 0;
-        float offsetM = 0.3791600f;
+        float height = 0;
+        float offsetX = 0.3791600f;
         for (int i = 0; i < noisePasses; i++)
         {
-            compute += (Mathf.PerlinNoise(position.x + i * offsetM, position.z + i * 0.714f) - 0.5f) * noiseHeight;
+            height += (Mathf.PerlinNoise(position.x + i * offsetX, position.z + i * 0.714f) - 0.5f) * noiseHeight;
         }
 
-        return compute;
+        return height;
     }
 
     public void SetHeightedPosition(Transform t)
@@ -198,14 +198,14 @@ public class World : Singleton<World>
         for (int i = 0; i < vegetationCount; i++)
         {
             int index = -1;
-            // The seed lies in [0, weightCount); entries with zero total weight would leave index
+            // The roll lies in [0, weightCount); entries with zero total weight would leave index
             // at -1.
-            int seed = Random.Range(0, weightCount);
+            int roll = Random.Range(0, weightCount);
             for (int v = 0; v < vegetation.Length; v++)
             {
-                if (seed >= vegetation[v].weight)
+                if (roll >= vegetation[v].weight)
                 {
-                    seed -= vegetation[v].weight;
+                    roll -= vegetation[v].weight;
                 }
                 else
                 {
@@ -214,7 +214,7 @@ public class World : Singleton<World>
                 }
             }
 
-            Transform t = Instantiate(vegetation[index].prop, transform).transform;
+            Transform t = Instantiate(vegetation[index].prop, transform);
             t.SetParent(navMeshes[0].transform);
 
             // Props allowed outside the world limits are confined to the map's own radius, while
@@ -243,9 +243,9 @@ public class World : Singleton<World>
             SetHeightedPosition(t);
         }
 
-        foreach (var VARIABLE in navMeshes)
+        foreach (var navMesh in navMeshes)
         {
-            VARIABLE.BuildNavMesh();
+            navMesh.BuildNavMesh();
         }
     }
     

@@ -66,9 +66,9 @@ public class NPC : MonoBehaviour
             {
                 timer = 0;
                 // Roughly half of the rolls in 0 to 20 seek or handle an object, the rest wander.
-                int seed = Random.Range(0, 21);
+                int roll = Random.Range(0, 21);
                 navAgent.isStopped = false;
-                if (seed >= 10)
+                if (roll >= 10)
                 {
                     DetectInteractableInRadius();
                     if (closeInteractableList.Count != 0 && holdingInteractable == null)
@@ -155,8 +155,7 @@ public class NPC : MonoBehaviour
     {
         pendingAction = false;
         Vector3 destination = PickARandomDestination();
-        var q = Quaternion.LookRotation(destination - transform.position, Vector3.up);
-        transform.rotation = q;
+        transform.rotation = Quaternion.LookRotation(destination - transform.position, Vector3.up);
         navAgent.SetDestination(destination);
         // The short wait lets the agent compute a path before hasPath and remainingDistance are
         // read.

@@ -69,7 +69,7 @@ public class Bud : MonoBehaviour
     {
         if (!character)
             return;
-        var spawnedCharacter = Instantiate(character, transform.position, Quaternion.identity, GameObject.Find("Ground_00").transform) as DyingCharacter;
+        var spawnedCharacter = Instantiate(character, transform.position, Quaternion.identity, GameObject.Find("Ground_00").transform);
         // Min and max are both set, so the lifetime is exactly GameData.lifeTime.
         spawnedCharacter.minRandomSecondsToLive = spawnedCharacter.maxRandomSecondsToLive = GameData.lifeTime;
         spawnedCharacter.InitDyingCharacter();

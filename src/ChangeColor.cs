@@ -33,8 +33,7 @@ public class ChangeColor : MonoBehaviour
 
     public void ChangeMaterialColorIndex()
     {
-        Material[] materialArray = new Material[renderer.materials.Length];
-        materialArray = renderer.materials;
+        Material[] materialArray = renderer.materials;
         materialArray[index] = on ? mat2 : startMat;
         // materials returns a copy, so the edited array must be assigned back to take effect.
         renderer.materials = materialArray;

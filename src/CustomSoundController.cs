@@ -5,7 +5,7 @@ using Spectral;
 
 
 /// <summary>
-/// The CustomSound class.
+/// The CustomSoundController class.
 /// </summary>
 
 [RequireComponent(typeof(AudioSource))]
@@ -21,8 +21,10 @@ public class CustomSoundController : MonoBehaviour
 	/// A lazy lookup; RequireComponent ensures the AudioSource exists.
 	/// </summary>
 	private AudioSource audioSource
-	{get
-		{if(!_audioSource)
+	{
+		get
+		{
+			if(!_audioSource)
 				_audioSource = GetComponent<AudioSource>();
 			return _audioSource;
 		}

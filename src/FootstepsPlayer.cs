@@ -10,7 +10,7 @@ public class FootstepsPlayer : MonoBehaviour
     public void PlayFootstep()
     {
         if (!playFootsteps)
-            return;                                                
+            return;
         Character.CharacterController.Instance.PlayFootsteps();
     }
 }

@@ -137,10 +137,10 @@ public class AudioManager : Singleton<AudioManager>
 	private void Awake()
 	{
 		if (_instance)
-			{
+		{
 			Destroy(this.gameObject);
 			return;
-			}
+		}
 		else
 			_instance = this;
 	}
